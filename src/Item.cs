@@ -1,7 +1,6 @@
 using UnityEngine;
 using TMPro;
 
-public enum ItemType {unknown = 0, storable = 1, item = 2};
 public class Item : MonoBehaviour
 {
     /// <summary>
