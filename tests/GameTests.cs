@@ -27,12 +27,16 @@ public class GameTests
         return output.ToString();
     }
 
-    // Z on Play, then one frame: the level stands.
-    PlayerController Play()
+    // Loads the Game scene at that level, then one frame: the level stands.
+    PlayerController Level(int number)
     {
-        Run("Z", "");
+        LogicConnector.levelNumber = number;
+        SceneManager.LoadScene("Game");
+        Run("");
         return UnityEngine.Object.FindObjectOfType<PlayerController>();
     }
+
+    static T Find<T>(string description) where T : EnemyController => UnityEngine.Object.FindObjectsOfType<T>().First(e => e.description == description);
 
     static int Count<T>(Func<T, bool> which) where T : class => UnityEngine.Object.FindObjectsOfType<T>().Count(which);
     static int Sprites(string name) => Count<SpriteRenderer>(r => r.sprite.name == name);
@@ -79,7 +83,7 @@ public class GameTests
     public void LevelBuildsTheRoomInItsColourAndRunsTime()
     {
         Time.timeScale = 0;
-        Play();
+        Run("Z", "");
         Assert.Equal(6, Count<BoxCollider>(b => b.tag == "Wall"));
         Assert.Equal(8, Sprites("wall0"));
         Assert.Equal(18, Sprites("torch"));
@@ -94,7 +98,7 @@ public class GameTests
     [Fact]
     public void WalkAlongTheFacingTurnAndBumpIntoAWall()
     {
-        var player = Play();
+        var player = Level(1);
         string steps = Run("Vertical=1 10");
         Assert.Equal(3, player.transform.position.z, 2);
         Assert.Equal(2, steps.Split("sound: footSteps").Length - 1);
@@ -108,7 +112,7 @@ public class GameTests
     [Fact]
     public void PickUpStoresKeysAndDrinksPotions()
     {
-        var player = Play();
+        var player = Level(1);
         Assert.Contains("sound: collect", Run("Vertical=1 25", ""));
         Assert.Equal(new[] { 1 }, player.items);
         Assert.Contains("Iron Key", Text("Canvas/Status"));
@@ -121,7 +125,7 @@ public class GameTests
     [Fact]
     public void DoorsNeedTheirKey()
     {
-        var player = Play();
+        var player = Level(1);
         player.transform.position = new Vector3(5, 0, 9);
         Run("");
         Assert.Contains("You need a Iron Key", Text("Canvas/Hint"));
@@ -137,7 +141,7 @@ public class GameTests
     [Fact]
     public void ExitLeadsToTheNextLevelAndAfterTheLastToTheMenu()
     {
-        Play().transform.position = new Vector3(5, 0, 18);
+        Level(1).transform.position = new Vector3(5, 0, 18);
         Run("", "Z", "");
         Assert.Equal(2, LogicConnector.levelNumber);
         Assert.Equal(1, UnityEngine.Object.FindObjectOfType<RoomCreation>().color);
@@ -150,7 +154,7 @@ public class GameTests
     [Fact]
     public void PauseStopsTimeTogglesResumesAndLeaves()
     {
-        Play();
+        Level(1);
         Run("P", "UpArrow", "");
         Assert.Equal(0, Time.timeScale);
         Assert.NotNull(GameObject.Find("Canvas/Pause/Select Main Menu"));
@@ -166,7 +170,7 @@ public class GameTests
     [Fact]
     public void SaveWritesTheLevelAsItStands()
     {
-        Play();
+        Level(1);
         Run("save");
         Level saved;
         using (var file = File.OpenRead("newxmlsave.xml")) saved = (Level)new XmlSerializer(typeof(Level)).Deserialize(file);
@@ -175,5 +179,97 @@ public class GameTests
         Assert.Equal(0, Assert.Single(saved.enemies).controller);
         Assert.Equal(new[] { "Iron Key", "Potion" }, saved.items.Select(i => i.description));
         Assert.Equal(18, saved.exit.z);
+    }
+
+    [Fact]
+    public void AttackHitsTheEnemyAheadAfterTheSwingButNotImmortalOnes()
+    {
+        Level(1);
+        var fire = Find<PathEnemy>("Fire");
+        fire.transform.position = new Vector3(5, 0, 3.2f);
+        Assert.Contains("sound: slash", Run("X"));
+        Assert.Contains("Wait, I'm busy", Run("X", "6"));
+        Assert.Equal(3.2f, fire.transform.position.z, 2);
+        Run("");
+        Assert.Equal(4.2f, fire.transform.position.z, 2);
+        Assert.Equal("Fire\n10/20", Text("Fire/Label"));
+        Run("8");
+        fire.transform.position = new Vector3(5, 0, 3.2f);
+        Run("X", "8");
+        Assert.Null(GameObject.Find("Fire"));
+
+        Level(2);
+        Find<PathEnemy>("Specter").transform.position = new Vector3(5, 0, 3.2f);
+        Assert.DoesNotContain("HIT", Run("X", "8"));
+    }
+
+    [Fact]
+    public void ContactCostsTheEnemysValueEveryTwoSecondsUntilGameOverAndRetry()
+    {
+        var player = Level(2);
+        Find<FollowingEnemy>("DeadWalker").transform.position = new Vector3(5, 0, 2.5f);
+        string hit = Run("");
+        Assert.Contains("Took 20 damage from DeadWalker", hit);
+        Assert.Contains("sound: damage", hit);
+        Assert.True(Shown("Canvas/Damage"));
+        Run("38");
+        Assert.Equal(30, player.health);
+        Assert.Contains("sound: death", Run("45"));
+        Assert.Equal(0, player.health);
+        Assert.True(Shown("Canvas/Game Over"));
+        Assert.Equal("Retry", Text("Canvas/Pause/Resume"));
+        Run("Z", "");
+        Assert.Equal(50, UnityEngine.Object.FindObjectOfType<PlayerController>().health);
+        Assert.Equal(1, UnityEngine.Object.FindObjectOfType<RoomCreation>().color);
+    }
+
+    [Fact]
+    public void FireTurnsBackAtAWallAndTheDeadWalkerFollows()
+    {
+        var player = Level(1);
+        player.transform.position = new Vector3(5, 0, 12);
+        var fire = Find<PathEnemy>("Fire");
+        Run("20");
+        Assert.Equal(9, fire.transform.position.x, 1);
+        Run("40");
+        Assert.True(fire.transform.position.x < 8.5f);
+
+        player = Level(2);
+        player.transform.position = new Vector3(7, 0, 18);
+        var walker = Find<FollowingEnemy>("DeadWalker");
+        Run("20");
+        Assert.Equal(Math.Sqrt(8) - 0.8, Math.Sqrt((walker.transform.position - player.transform.position).sqrMagnitude), 1);
+    }
+
+    [Fact]
+    public void TheMageShootsAtThePlayerEveryCooldownAndBulletsEndAtWalls()
+    {
+        var player = Level(3);
+        player.transform.position = new Vector3(8, 0, 12);
+        Assert.Contains("sound: mage", Run("", ""));
+        var bullet = Assert.Single(UnityEngine.Object.FindObjectsOfType<BulletEnemy>());
+        bullet.transform.position = new Vector3(8, 0, 13);
+        string shot = Run("X", "8");
+        Assert.Contains("Took 5 damage from Bullet", shot);
+        Assert.DoesNotContain("HIT", shot);
+        Run("40");
+        Assert.True(bullet == null);
+        Assert.Single(UnityEngine.Object.FindObjectsOfType<BulletEnemy>());
+    }
+
+    [Fact]
+    public void WithinSightEnemiesFaceThePlayerShowTheirLabelAndSoundOnce()
+    {
+        var player = Level(1);
+        Assert.False(Shown("Fire/Label"));
+        player.transform.position = new Vector3(5, 0, 12);
+        player.transform.rotation = Quaternion.Euler(new Vector3(0, 90, 0));
+        Assert.Contains("sound: fire", Run(""));
+        Assert.DoesNotContain("sound: fire", Run("5"));
+        Assert.True(Shown("Fire/Label"));
+        Assert.Equal(90, Find<PathEnemy>("Fire").sprite.transform.eulerAngles.y, 1);
+        player.transform.position = new Vector3(5, 0, 2);
+        Run("");
+        Assert.False(Shown("Fire/Label"));
     }
 }
