@@ -43,9 +43,7 @@ public static class LogicConnector
 
     private static GameObject GetSoundObject(string name){
         GameObject tempObject = new GameObject("Sound Object " + name);
-        // This also replaces the shared audioSource used by PlaySound, so later menu sounds play
-        // from this enemy sound object.
-        audioSource = tempObject.AddComponent<AudioSource>();
+        tempObject.AddComponent<AudioSource>();
         return tempObject;
     }
 }

@@ -85,9 +85,8 @@ public class RoomCreation : MonoBehaviour
             // Items and enemies are placed at raw map coordinates, not the doubled coordinates
             // used for walls.
             Item newItem = GameObject.Instantiate(baseItem,new Vector3((float)item.x, 0 , (float)item.z), Quaternion.identity).GetComponent<Item>();
-            // Random.Range with ints excludes its upper bound, so the last sprite in the list is
-            // never chosen.
-            newItem.deserialize(item, itemSprites[Random.Range(0,itemSprites.Count-1)]);
+            // Random.Range with ints excludes its upper bound, so Count lets any sprite be chosen.
+            newItem.deserialize(item, itemSprites[Random.Range(0,itemSprites.Count)]);
         }
         foreach (EnemyObject enemy in room.enemies){
             float height = 0.0f;
