@@ -56,9 +56,9 @@ public class RoomCreation : MonoBehaviour
             for (int i = 0; i < item.size/2; i++){
                 Vector3 positionTorch = Vector3.zero;
                 if (item.rotation == 0){
-                    positionTorch = new Vector3((float)item.x,0.5f,(float)(item.z+(i*2+1)));
+                    positionTorch = new Vector3(item.x,0.5f,item.z+(i*2+1));
                 } else if (item.rotation == 90) {
-                    positionTorch = new Vector3((float)(item.x+(i*2+1)),0.5f,(float)item.z);
+                    positionTorch = new Vector3(item.x+(i*2+1),0.5f,item.z);
                 }
                 if (item.frontFace) {
                     GameObject.Instantiate(torch,positionTorch*2, Quaternion.Euler(Vector3.up * item.rotation), wallObject.transform);
@@ -84,25 +84,25 @@ public class RoomCreation : MonoBehaviour
             }
             // Items and enemies are placed at raw map coordinates, not the doubled coordinates
             // used for walls.
-            Item newItem = GameObject.Instantiate(baseItem,new Vector3((float)item.x, 0 , (float)item.z), Quaternion.identity).GetComponent<Item>();
+            Item newItem = GameObject.Instantiate(baseItem,new Vector3(item.x, 0 , item.z), Quaternion.identity).GetComponent<Item>();
             // Random.Range with ints excludes its upper bound, so Count lets any sprite be chosen.
             newItem.deserialize(item, itemSprites[Random.Range(0,itemSprites.Count)]);
         }
         foreach (EnemyObject enemy in room.enemies){
             float height = 0.0f;
             if (enemy.controller == 4 || enemy.controller == 5) { height = 0.05f; }
-            GameObject newEnemy = GameObject.Instantiate(baseEnemies[enemy.controller],new Vector3((float)enemy.x, height , (float)enemy.z), Quaternion.identity);
+            GameObject newEnemy = GameObject.Instantiate(baseEnemies[enemy.controller],new Vector3(enemy.x, height , enemy.z), Quaternion.identity);
             // Only these controller codes get a path direction, and each one must have a PathEnemy
             // component.
             if (enemy.controller == 2 || enemy.controller == 0 || enemy.controller == 7) {
-                newEnemy.GetComponent<PathEnemy>().direction = new Vector3((float) enemy.dirx, 0 , (float) enemy.dirz);
+                newEnemy.GetComponent<PathEnemy>().direction = new Vector3(enemy.dirx, 0 , enemy.dirz);
             }
         }
         foreach (DoorObject item in room.doors){
-            DoorController newDoor = GameObject.Instantiate(door[color],new Vector3((float)item.x, 0 , (float)item.z), Quaternion.Euler(Vector3.up * item.rotation)).GetComponent<DoorController>();
+            DoorController newDoor = GameObject.Instantiate(door[color],new Vector3(item.x, 0 , item.z), Quaternion.Euler(Vector3.up * item.rotation)).GetComponent<DoorController>();
             newDoor.deserialize(item);
         }
-        GameObject.Instantiate(exit[color],new Vector3((float)room.exit.x, 0 , (float)room.exit.z), Quaternion.Euler(Vector3.up * room.exit.rotation));
+        GameObject.Instantiate(exit[color],new Vector3(room.exit.x, 0 , room.exit.z), Quaternion.Euler(Vector3.up * room.exit.rotation));
         // Restores normal time, because the exit and game over both froze it before this scene
         // loaded.
         Time.timeScale=1;
