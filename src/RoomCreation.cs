@@ -139,7 +139,6 @@ public class RoomCreation : MonoBehaviour
     }
 
     public Level load(){
-        Level room;
         XmlSerializer serializer = new XmlSerializer(typeof(Level));
         // Turning off DTD processing and the resolver stops the level file from pulling in
         // external entities.
@@ -148,8 +147,7 @@ public class RoomCreation : MonoBehaviour
         // directory, for example 2.xml.
         using (StreamReader xmlfile = new StreamReader(File.Open(string.Format("{0}.xml",LogicConnector.levelNumber), FileMode.Open)))
         using (XmlReader reader = XmlReader.Create(xmlfile, settings)) {
-            room = serializer.Deserialize(reader) as Level;
+            return serializer.Deserialize(reader) as Level;
         }
-        return room;
     }
 }
