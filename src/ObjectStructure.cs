@@ -9,7 +9,7 @@ public struct DoorObject{
     public int x;
     public int z;
     /// <summary>
-    /// Read together with rotation to place a door on the grid by its x and z cells.
+    /// The value of the storable item that opens this door.
     /// </summary>
     public int key;
 }
